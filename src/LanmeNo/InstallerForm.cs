@@ -72,7 +72,9 @@ public sealed class InstallerForm : Form
     /// limitada al área de trabajo y entre 0,7 y 3.</summary>
     private float ComputeScale()
     {
-        float dpi = DeviceDpi / 96f;
+        float dpi;
+        using (Graphics g = CreateGraphics())
+            dpi = g.DpiX / 96f;
         if (float.TryParse(Environment.GetEnvironmentVariable("SELLANEX_SCALE"),
             System.Globalization.CultureInfo.InvariantCulture, out float mul))
         {
@@ -242,7 +244,6 @@ public sealed class InstallerForm : Form
             using FolderBrowserDialog dialog = new()
             {
                 Description = "Carpeta de instalación",
-                UseDescriptionForTitle = true,
                 SelectedPath = _targetDir,
             };
             if (dialog.ShowDialog(this) == DialogResult.OK)
@@ -489,7 +490,7 @@ public sealed class PaintedGlyph : PaintedControl
         using LinearGradientBrush fill = new(r, Color.FromArgb(74, 222, 128), Palette.Green, 90f);
         g.FillEllipse(fill, r);
         // The stroke is never thinner than 4 px. At a 98 px glyph it is 98 × 0.08 ≈ 7.8 px.
-        G.DrawCheckMark(g, r, Color.White, MathF.Max(4f, r.Width * 0.08f));
+        G.DrawCheckMark(g, r, Color.White, Math.Max(4f, r.Width * 0.08f));
     }
 
     /// <summary>Emoji vectorial sobre un cuadrado redondeado.</summary>
