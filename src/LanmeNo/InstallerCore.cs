@@ -86,7 +86,10 @@ public static class InstallerCore
 
     public static void CreateShortcut(string lnkPath, string target, string workingDir)
     {
-        var shellType = Type.GetTypeFromProgID("WScript.Shell");
+        Type? shellType = null;
+        // Mono has no COM lookup and throws where Windows answers null for a missing ProgID.
+        try { shellType = Type.GetTypeFromProgID("WScript.Shell"); }
+        catch (NotImplementedException) { }
         // Without WScript.Shell the shortcut is silently skipped and installation continues.
         if (shellType == null) return; // Shell no disponible: se omite.
         dynamic shell = Activator.CreateInstance(shellType)!;
