@@ -137,12 +137,14 @@ public static class InstallerCore
     {
         string cmd =
             $"@echo off\n" +
+            // The script is UTF-8, so cmd is switched to that code page before any path is read.
+            "chcp 65001 >nul\n" +
             $"reg delete \"HKLM\\{UninstallKey}\" /f >nul 2>&1\n" +
             $"del /f /q \"{startLnk}\" >nul 2>&1\n" +
             $"del /f /q \"{desktopLnk}\" >nul 2>&1\n" +
             "(goto) 2>nul & rmdir /s /q \"" + dir + "\"";
         File.WriteAllText(Path.Combine(dir, "desinstalar.cmd"), cmd,
-            System.Text.Encoding.ASCII);
+            new System.Text.UTF8Encoding(false));
     }
 
     /// <summary>Espacio libre (bytes) en la unidad donde está <paramref name="dir"/>.</summary>

@@ -17,7 +17,7 @@ public class InstallerCoreTests : InTempDir
     [Fact]
     public async Task InstallAsync_ExtractsTheCleanerWritesTheUninstallerAndRegisters()
     {
-        string dir = Path.Combine(Dir, "Destino con espacios");
+        string dir = Path.Combine(Dir, "Año con espacios");
         Reports reports = new();
 
         await InstallerCore.InstallAsync(dir, true, reports);
@@ -33,7 +33,7 @@ public class InstallerCoreTests : InTempDir
 
         string startLnk = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonStartMenu), "Programs", InstallerCore.AppName + ".lnk");
         Assert.Equal(
-            "@echo off\n" +
+            "@echo off\nchcp 65001 >nul\n" +
             $"reg delete \"HKLM\\{UninstallKey}\" /f >nul 2>&1\n" +
             $"del /f /q \"{startLnk}\" >nul 2>&1\n" +
             $"del /f /q \"{DesktopLnk}\" >nul 2>&1\n" +
