@@ -124,7 +124,9 @@ public sealed class InstallerForm : Form
         _sidebar.Current = step;
         _content.SuspendLayout();
         // Every step rebuilds its controls from scratch. The choices that must survive going back
-        // and forth live in fields such as _targetDir and _desktopIcon.
+        // and forth live in fields such as _targetDir and _desktopIcon. Clear does not dispose, so
+        // the old step's controls are disposed first to release their handles.
+        foreach (Control c in _content.Controls.Cast<Control>().ToArray()) c.Dispose();
         _content.Controls.Clear();
 
         // A step outside 0–3 leaves the content area empty, while the sidebar still marks that
@@ -244,7 +246,8 @@ public sealed class InstallerForm : Form
             using FolderBrowserDialog dialog = new()
             {
                 Description = "Carpeta de instalación",
-                SelectedPath = _targetDir,
+                // The dialog opens on the parent, the folder that was chosen last time.
+                SelectedPath = Path.GetDirectoryName(_targetDir),
             };
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
