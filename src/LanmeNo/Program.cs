@@ -10,6 +10,7 @@ internal static class Program
     [STAThread]
     private static void Main()
     {
+        // Must run before the form is created so its settings apply to it.
         ApplicationConfiguration.Initialize();
 
         InstallerForm form = new();
