@@ -142,7 +142,7 @@ public sealed class InstallerForm : Form
         _content.ResumeLayout();
     }
 
-    private Label Text_(string text, Font font, Color color, Rectangle bounds, ContentAlignment align = ContentAlignment.TopLeft) => new()
+    private Label MakeLabel(string text, Font font, Color color, Rectangle bounds, ContentAlignment align = ContentAlignment.TopLeft) => new()
     {
         Text = text,
         Font = font,
@@ -158,9 +158,9 @@ public sealed class InstallerForm : Form
     {
         PaintedGlyph icon = new() { Glyph = glyph, Size = Z(50f, 50f), Location = P(40f, 38f) };
 
-        Label t = Text_(title, F(15f, FontStyle.Bold), Palette.Text,
+        Label t = MakeLabel(title, F(15f, FontStyle.Bold), Palette.Text,
             new Rectangle(S(104f), S(36f), W - S(130f), S(30f)), ContentAlignment.MiddleLeft);
-        Label sub = Text_(subtitle, F(9.5f), Palette.Muted,
+        Label sub = MakeLabel(subtitle, F(9.5f), Palette.Muted,
             new Rectangle(S(105f), S(68f), W - S(130f), S(40f)), ContentAlignment.TopLeft);
 
         _content.Controls.AddRange([icon, t, sub]);
@@ -187,11 +187,11 @@ public sealed class InstallerForm : Form
             Location = new Point((W - S(104f)) / 2, S(44f)),
         };
 
-        Label title = Text_("Bienvenido al asistente de instalación",
+        Label title = MakeLabel("Bienvenido al asistente de instalación",
             F(14f, FontStyle.Bold), Palette.Text,
             new Rectangle(S(30f), S(170f), W - S(60f), S(30f)), ContentAlignment.MiddleCenter);
 
-        Label body = Text_("Este programa instalará MELVIRA Cleaner en tu equipo.\n" +
+        Label body = MakeLabel("Este programa instalará MELVIRA Cleaner en tu equipo.\n" +
             "Te ayuda a mantener tu sistema limpio, seguro y funcionando al máximo rendimiento.",
             F(9.5f), Palette.Muted,
             new Rectangle(S(50f), S(206f), W - S(100f), S(56f)), ContentAlignment.TopCenter);
@@ -266,12 +266,12 @@ public sealed class InstallerForm : Form
             Fill = Color.FromArgb(150, Palette.Card),
         };
         PaintedGlyph disk = new() { Glyph = "disk", Size = Z(30f, 30f), Location = P(14f, 17f), Parent = infoCard };
-        Label required = Text_("", F(9f), Palette.Muted,
+        Label required = MakeLabel("", F(9f), Palette.Muted,
             new Rectangle(S(56f), S(12f), infoCard.Width - S(70f), S(19f)));
         // RefreshDisk finds these labels by name. The names "req" and "free" must match the
         // lookups there.
         required.Name = "req";
-        Label free = Text_("", F(9f), Palette.Muted,
+        Label free = MakeLabel("", F(9f), Palette.Muted,
             new Rectangle(S(56f), S(33f), infoCard.Width - S(70f), S(19f)));
         free.Name = "free";
         infoCard.Controls.AddRange([required, free]);
@@ -408,11 +408,11 @@ public sealed class InstallerForm : Form
             Location = new Point((W - S(100f)) / 2, S(52f)),
         };
 
-        Label title = Text_("¡Instalación completada!",
+        Label title = MakeLabel("¡Instalación completada!",
             F(15f, FontStyle.Bold), Palette.Text,
             new Rectangle(S(30f), S(172f), W - S(60f), S(32f)), ContentAlignment.MiddleCenter);
 
-        Label sub = Text_("MELVIRA Cleaner se instaló correctamente en tu equipo.",
+        Label sub = MakeLabel("MELVIRA Cleaner se instaló correctamente en tu equipo.",
             F(9.5f), Palette.Muted,
             new Rectangle(S(30f), S(208f), W - S(60f), S(24f)), ContentAlignment.MiddleCenter);
 

@@ -36,9 +36,8 @@ public sealed class Sidebar : PaintedControl
         G.DrawWaves(g, r);
 
         // Logo: shield + wordmark
-        float cx = Width;
-        // cx is the full width, so halving it centres the 60*K-wide shield.
-        G.DrawShield(g, new RectangleF(cx / 2 - 30 * K, 28 * K, 60 * K, 66 * K));
+        // Half the width, less half the shield, centres the 60*K-wide shield.
+        G.DrawShield(g, new RectangleF(Width / 2f - 30 * K, 28 * K, 60 * K, 66 * K));
         using (var titleFont = new Font("Segoe UI", 18 * K, FontStyle.Bold, GraphicsUnit.Pixel))
         using (var subFont = new Font("Segoe UI", 9.5f * K, FontStyle.Bold, GraphicsUnit.Pixel))
         {
@@ -53,7 +52,7 @@ public sealed class Sidebar : PaintedControl
         float y = 170 * K;
         float circleX = 28 * K, circleD = 26 * K;
         using var numFont = Px(9.5f);
-        using var doneFont = Px(9.5f, FontStyle.Regular, "Segoe UI Semibold");
+        using var curNumFont = Px(9.5f, FontStyle.Regular, "Segoe UI Semibold");
         using var textFont = Px(10, FontStyle.Regular, "Segoe UI");
         using var curFont = Px(10, FontStyle.Regular, "Segoe UI Semibold");
         for (int i = 0; i < Steps.Length; i++)
@@ -76,7 +75,7 @@ public sealed class Sidebar : PaintedControl
             else if (state == StepState.Current)
             {
                 using var b = new LinearGradientBrush(cr, Palette.BlueLight, Palette.Blue, 90f); g.FillEllipse(b, cr);
-                TextRenderer.DrawText(g, (i + 1).ToString(), doneFont, Rectangle.Round(cr), Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                TextRenderer.DrawText(g, (i + 1).ToString(), curNumFont, Rectangle.Round(cr), Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             else
             {
