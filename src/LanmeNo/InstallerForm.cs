@@ -253,7 +253,7 @@ public sealed class InstallerForm : Form
             {
                 // The chosen folder becomes the parent of the install folder, not the install
                 // folder itself.
-                _targetDir = Path.Combine(dialog.SelectedPath, "MELVIRA Cleaner");
+                _targetDir = Path.Combine(dialog.SelectedPath, InstallerCore.AppName);
                 pathBox.Box.Text = _targetDir;
                 RefreshDisk();
             }
@@ -443,7 +443,7 @@ public sealed class InstallerForm : Form
     {
         try
         {
-            string exe = Path.Combine(_targetDir, "MELVIRA Cleaner.exe");
+            string exe = Path.Combine(_targetDir, InstallerCore.ExeName);
             if (File.Exists(exe))
                 Process.Start(new ProcessStartInfo(exe) { UseShellExecute = true });
         }
