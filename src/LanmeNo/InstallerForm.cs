@@ -6,7 +6,7 @@ using SellaNex;
 
 namespace LanmeNo;
 
-/// <summary>Instalador de MELVIRA Cleaner, 4 pasos dentro del nuevo chasis.</summary>
+/// <summary>Instalador de MELVIRA Cleaner en 4 pasos.</summary>
 public sealed class InstallerForm : Form
 {
     private static readonly string[] StepNames = ["Bienvenida", "Ubicación", "Instalación", "Finalizar"];
@@ -108,8 +108,8 @@ public sealed class InstallerForm : Form
 
     // ------------------------------------------------------------------ vistas
 
-    /// <summary>Monta un paso concreto sin esperar a los botones: el modo
-    /// <c>--preview</c> lo usa para fotografiar cada vista reproducibilidad.</summary>
+    /// <summary>Monta un paso concreto sin esperar a los botones: la variable
+    /// <c>PRILETRO_PREVIEW_STEP</c> lo usa para fotografiar cada vista de forma reproducible.</summary>
     public void Preview(int step)
     {
         // This flag must be set before ShowStep, or step 2 would start a real install instead of
