@@ -119,7 +119,7 @@ public static class InstallerCore
             using var key = Registry.LocalMachine.CreateSubKey(UninstallKey);
             // Size is in whole KB, truncated: 1,500,000 bytes gives 1464.
             long sizeKb = File.Exists(exePath) ? new FileInfo(exePath).Length / 1024 : 0;
-            key!.SetValue("DisplayName", AppName);
+            key.SetValue("DisplayName", AppName);
             key.SetValue("DisplayVersion", Version);
             key.SetValue("Publisher", Publisher);
             key.SetValue("DisplayIcon", exePath);
@@ -136,7 +136,7 @@ public static class InstallerCore
     private static void WriteUninstaller(string dir, string startLnk, string desktopLnk)
     {
         string cmd =
-            $"@echo off\n" +
+            "@echo off\n" +
             // The script is UTF-8, so cmd is switched to that code page before any path is read.
             "chcp 65001 >nul\n" +
             $"reg delete \"HKLM\\{UninstallKey}\" /f >nul 2>&1\n" +
